@@ -1,8 +1,10 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -73,6 +75,26 @@ namespace PritaNor.Installer.Tests
         private static bool OnPage(Form form, string header)
         {
             return Find<Label>(form, header) != null;
+        }
+
+        private static string NewTempPath()
+        {
+            return Path.Combine(Path.GetTempPath(), "PritaNor-" + Guid.NewGuid().ToString("N"));
+        }
+
+        /// <summary>
+        /// Clicks through to Install with only the given components ticked and the default tasks,
+        /// then pumps until Finish shows or the form closes. Returns the message the run showed.
+        /// </summary>
+        private static string Install(Form form, string path, params string[] components)
+        {
+            Next(form, 2);
+            Find<TextBox>(form, "").Text = path;
+            Next(form);
+            Find<CheckBox>(form, "Select All Components").Checked = false;
+            foreach (string component in components) Find<CheckBox>(form, component).Checked = true;
+            Next(form, 2);
+            return Click(form, "Install", () => form.IsDisposed || Find<Button>(form, "Finish") != null);
         }
 
         [Fact]
@@ -180,6 +202,105 @@ namespace PritaNor.Installer.Tests
                 Assert.Null(Click(form, "Cancel"));
                 Assert.True(form.IsDisposed);
             }
+        }
+
+        [Fact]
+        public void InstallDeploysChosenComponentsRecordAndRegistry()
+        {
+            string path = NewTempPath();
+            Registry.CurrentUser.DeleteSubKeyTree(@"Software\Classes\.gaxis", false);
+            using (SetupWizardForm form = Open())
+            {
+                Assert.Null(Install(form, path, "Dalverix Drift", "Dalverix Aegis"));
+                Assert.True(OnPage(form, "Completing the PritaNor Setup Wizard"));
+            }
+
+            Assert.True(File.Exists(Path.Combine(path, "PritaNor.exe")));
+            Assert.True(File.Exists(Path.Combine(path, "DalverixDrift.exe")));
+            Assert.True(File.Exists(Path.Combine(path, "Uninstall.exe")));
+            Assert.False(File.Exists(Path.Combine(path, "DalverixAxis.exe")));
+            Assert.False(File.Exists(Path.Combine(path, "DalverixKinetic.exe")));
+            Assert.True(File.Exists(Path.Combine(path, "app_data", "index.html")));
+            Assert.True(File.Exists(Path.Combine(path, "app_data", "js", "suite.js")));
+            foreach (string art in new[] { "app.ico", "drift.ico", "axis.ico", "kinetic.ico", "dalverix-logo-symbol.png" })
+            {
+                Assert.True(File.Exists(Path.Combine(path, "assets", art)), art);
+            }
+
+            string record = File.ReadAllText(Path.Combine(path, "installed-components.json"));
+            foreach (string entry in new[] { "\"drift\": true", "\"axis\": false", "\"kinetic\": false", "\"aegis\": true", "\"girionix\": false" })
+            {
+                Assert.Contains(entry, record);
+            }
+
+            using (RegistryKey uninstall = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Uninstall\PritaNor"))
+            {
+                Assert.Equal(path, uninstall.GetValue("InstallLocation"));
+            }
+            using (RegistryKey gdrift = Registry.CurrentUser.OpenSubKey(@"Software\Classes\.gdrift"))
+            {
+                Assert.Equal("PritaNor.Drift", gdrift.GetValue(""));
+            }
+            using (RegistryKey open = Registry.CurrentUser.OpenSubKey(@"Software\Classes\PritaNor.Drift\shell\open\command"))
+            {
+                Assert.Equal("\"" + Path.Combine(path, "DalverixDrift.exe") + "\" \"%1\"", open.GetValue(""));
+            }
+            Assert.Null(Registry.CurrentUser.OpenSubKey(@"Software\Classes\.gaxis"));
+        }
+
+        [Fact]
+        public void InstallIntoPathThatCannotBeMadeShowsErrorAndCloses()
+        {
+            string file = Path.GetTempFileName();
+            using (SetupWizardForm form = Open())
+            {
+                Assert.StartsWith("An error occurred during installation", Install(form, Path.Combine(file, "PritaNor"), "Dalverix Drift"));
+                Assert.True(form.IsDisposed);
+            }
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void FinishLaunchesInstalledPritaNorOnlyWhenTicked(bool launch)
+        {
+            string path = NewTempPath();
+            string log = Path.Combine(path, "launch.log");
+            using (SetupWizardForm form = Open())
+            {
+                Install(form, path, "Dalverix Drift");
+                Find<CheckBox>(form, "Launch PritaNor now").Checked = launch;
+                Assert.Null(Click(form, "Finish"));
+                Assert.True(form.IsDisposed);
+            }
+
+            DateTime end = DateTime.Now.AddSeconds(launch ? 30 : 3);
+            while (!File.Exists(log) && DateTime.Now < end) Thread.Sleep(100);
+            Assert.Equal(launch, File.Exists(log));
+            if (launch) Assert.StartsWith("PritaNor.exe", File.ReadAllText(log));
+        }
+
+        [Fact]
+        public void CopyDirectorySafeSkipsExcludedNamesAtEveryDepth()
+        {
+            string source = NewTempPath();
+            string dest = NewTempPath();
+            foreach (string file in new[] { "a.txt", "dist", @"bin/x.txt", @"sub/b.txt", @"sub/.git", @"sub/obj/y.txt" })
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(source, file)));
+                File.WriteAllText(Path.Combine(source, file), file);
+            }
+
+            using (SetupWizardForm form = new SetupWizardForm())
+            {
+                typeof(SetupWizardForm).GetMethod("CopyDirectorySafe", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(form, new object[] { source, dest, new[] { ".git", "dist", "bin", "obj" } });
+            }
+
+            string[] copied = Directory.GetFiles(dest, "*", SearchOption.AllDirectories).Select(f => f.Substring(dest.Length + 1)).OrderBy(f => f).ToArray();
+            Assert.Equal(new[] { "a.txt", "sub/b.txt" }, copied);
+            Assert.False(Directory.Exists(Path.Combine(dest, "bin")));
+            Assert.False(Directory.Exists(Path.Combine(dest, "sub", "obj")));
         }
     }
 }
