@@ -649,9 +649,11 @@ namespace PritaNor.Installer
             chkSelectAll.Size = new Size(540, 22);
             // Each box is set only when its state differs, so CheckedChanged fires only for boxes
             // that actually change. Each such change also runs that box's handler, which updates
-            // its field and calls checkSync.
+            // its field and calls checkSync. A clear while not all five are ticked comes from
+            // checkSync after the user unticked one box, so the other boxes are left as they are.
             chkSelectAll.CheckedChanged += (s, e) => {
                 bool checkState = chkSelectAll.Checked;
+                if (!checkState && !(chkDrift.Checked && chkAxis.Checked && chkKinetic.Checked && chkAegis.Checked && chkGirionix.Checked)) return;
                 if (chkDrift.Checked != checkState) chkDrift.Checked = checkState;
                 if (chkAxis.Checked != checkState) chkAxis.Checked = checkState;
                 if (chkKinetic.Checked != checkState) chkKinetic.Checked = checkState;

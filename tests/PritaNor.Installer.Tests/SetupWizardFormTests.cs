@@ -164,6 +164,23 @@ namespace PritaNor.Installer.Tests
         }
 
         [Fact]
+        public void UntickingOneComponentKeepsTheOthersAndSelectAllTicksAll()
+        {
+            using (SetupWizardForm form = Open())
+            {
+                Next(form, 3);
+                Find<CheckBox>(form, "Dalverix Axis").Checked = false;
+                string[] others = { "Dalverix Drift", "Dalverix Kinetic", "Dalverix Aegis", "Girionix AI" };
+                Assert.All(others, c => Assert.True(Find<CheckBox>(form, c).Checked, c));
+                Assert.False(Find<CheckBox>(form, "Select All Components").Checked);
+                Assert.Contains("~83 MB", Find<Label>(form, "Custom Deployment").Text);
+
+                Find<CheckBox>(form, "Select All Components").Checked = true;
+                Assert.All(others.Concat(new[] { "Dalverix Axis" }), c => Assert.True(Find<CheckBox>(form, c).Checked, c));
+            }
+        }
+
+        [Fact]
         public void ReadyListsExactlyTheChoicesAndBackKeepsThem()
         {
             using (SetupWizardForm form = Open())
