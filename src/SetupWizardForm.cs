@@ -88,7 +88,12 @@ namespace PritaNor.Installer
                 {
                     if (s != null)
                     {
-                        originalLogo = Image.FromStream(s);
+                        // GDI+ needs a stream image's stream open for its lifetime, so a copy that
+                        // does not rest on the stream outlives the using block.
+                        using (Image loaded = Image.FromStream(s))
+                        {
+                            originalLogo = new Bitmap(loaded);
+                        }
                     }
                 }
                 using (Stream i = asm.GetManifestResourceStream("PritaNor.AppIcon"))
@@ -650,7 +655,8 @@ namespace PritaNor.Installer
             // Each box is set only when its state differs, so CheckedChanged fires only for boxes
             // that actually change. Each such change also runs that box's handler, which updates
             // its field and calls checkSync. A clear while not all five are ticked comes from
-            // checkSync after the user unticked one box, so the other boxes are left as they are.
+            // checkSync, after the user unticked one box or midway through ticking them all here,
+            // so the boxes are left as they are.
             chkSelectAll.CheckedChanged += (s, e) => {
                 bool checkState = chkSelectAll.Checked;
                 if (!checkState && !(chkDrift.Checked && chkAxis.Checked && chkKinetic.Checked && chkAegis.Checked && chkGirionix.Checked)) return;

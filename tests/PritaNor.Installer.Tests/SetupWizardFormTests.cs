@@ -175,6 +175,7 @@ namespace PritaNor.Installer.Tests
                 Assert.False(Find<CheckBox>(form, "Select All Components").Checked);
                 Assert.Contains("~83 MB", Find<Label>(form, "Custom Deployment").Text);
 
+                Find<CheckBox>(form, "Dalverix Kinetic").Checked = false;
                 Find<CheckBox>(form, "Select All Components").Checked = true;
                 Assert.All(others.Concat(new[] { "Dalverix Axis" }), c => Assert.True(Find<CheckBox>(form, c).Checked, c));
             }
