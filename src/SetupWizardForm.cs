@@ -147,8 +147,7 @@ namespace PritaNor.Installer
                 this.Icon = appIcon;
             }
 
-            string defaultDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Programs", "PritaNor");
-            installPath = defaultDir;
+            installPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Programs", "PritaNor");
 
             // ==================== HEADER PANEL ====================
             topHeaderPanel = new Panel();
@@ -1112,7 +1111,7 @@ namespace PritaNor.Installer
 
                                 if (entryIdx % 15 == 0 || entryIdx == totalEntries)
                                 {
-                                    int percent = 60 + (int)((float)entryIdx / (float)totalEntries * 20.0f);
+                                    int percent = 60 + (int)((float)entryIdx / totalEntries * 20.0f);
                                     UpdateInstallStatus("Deploying: " + entry.Name, entry.FullName, percent);
                                 }
                             }
