@@ -796,12 +796,12 @@ namespace PritaNor.Installer
             taskPanel.Dock = DockStyle.Fill;
             taskPanel.AutoScroll = true;
 
-            Label desktopLbl = new Label();
-            desktopLbl.Text = "Select additional tasks for your selected components, then click Next:";
-            desktopLbl.Font = new Font("Segoe UI", 9);
-            desktopLbl.Location = new Point(0, 0);
-            desktopLbl.Size = new Size(580, 24);
-            taskPanel.Controls.Add(desktopLbl);
+            Label instrLbl = new Label();
+            instrLbl.Text = "Select additional tasks for your selected components, then click Next:";
+            instrLbl.Font = new Font("Segoe UI", 9);
+            instrLbl.Location = new Point(0, 0);
+            instrLbl.Size = new Size(580, 24);
+            taskPanel.Controls.Add(instrLbl);
 
             Label shortHeader = new Label();
             shortHeader.Text = "Desktop shortcuts for selected components:";
